@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts
+{
+    /// <summary>
+    /// NONE means no key held or the players disagree.
+    /// </summary>
+    public enum Position { NONE, LEFT, RIGHT }
+}
