@@ -48,7 +48,8 @@ public class JobTests
     {
         Run();
         Place("Barrier", 0, 3);
-        Scenes.Hold(1.5f);
+        Scenes.Hold(0.5f);
+        Assert.StartsWith("YOU LOSE!", Score().text);
         Scenes.Hold(0.1f, KeyCode.U);
         Engine.Step();
         Assert.Equal("Score\n1", Score().text);
