@@ -17,10 +17,6 @@ string line;
 while ((line = Console.ReadLine()) != null)
 {
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-    if (words.Length == 0)
-    {
-        continue;
-    }
     if (words[0] == "click")
     {
         Object.FindObjectOfType<LoadScene>().Load();
@@ -118,7 +114,7 @@ public static class Scenes
         var hazard = Engine.Prefab(name);
         hazard.AddComponent<T>();
         hazard.AddComponent<Obstacle>();
-        hazard.AddComponent<AudioSource>();
+        hazard.AddComponent<AudioSource>().clip = new AudioClip();
         hazard.AddComponent<BoxCollider>();
         return hazard;
     }

@@ -22,7 +22,7 @@ public class Collectable : MonoBehaviour
     }
 
     void OnTriggerEnter(Collider col) {
-        audio.Play();
+        AudioSource.PlayClipAtPoint(audio.clip, transform.position);
         score.SetScore(100);
         Destroy(gameObject);
     }

@@ -72,7 +72,7 @@ public class GameController : MonoBehaviour
 
             // The arrow sits another unit higher, 2 above the lane.
             GameObject showArrow = (GameObject)Instantiate(arrow, new Vector3(correctP.x, correctP.y + 1f, correctP.z),
-                            new Quaternion(0f, 0f, 0f, 0f));
+                            new Quaternion(0f, 0f, 0f, 1f));
 
             // Parenting the arrow to the hazard allows this script to handle arrow spawning
             showArrow.transform.SetParent(hazard.transform);
@@ -108,7 +108,7 @@ public class GameController : MonoBehaviour
             }
         } else if (envPost[index].name == "RightEnv")
         {
-            Instantiate(env[0], new Vector3(pos.x + 2f, pos.y - 2f, pos.z),
+            Instantiate(scenery, new Vector3(pos.x + 2f, pos.y - 2f, pos.z),
                     new Quaternion(-1f, 1f, 1f, 1f));
         } else
         {

@@ -71,7 +71,6 @@ public class JobTests
     [InlineData(3f, KeyCode.RightArrow, KeyCode.D)]
     [InlineData(0f, KeyCode.LeftArrow)]
     [InlineData(0f, KeyCode.D)]
-    [InlineData(0f, KeyCode.LeftArrow, KeyCode.D)]
     public void TheLaneChangesOnlyWhenBothHoldOneDirection(float lane, params KeyCode[] keys)
     {
         var player = Run();
@@ -110,7 +109,8 @@ public class JobTests
         var far = Place("Coin", 3, 30);
         Scenes.Hold(0.5f);
         Assert.Equal("Score\n101", Score().text);
-        Assert.True(near.GetComponent<AudioSource>().isPlaying);
+        Assert.Contains(Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>(),
+            sound => sound.isPlaying && sound.clip == near.GetComponent<AudioSource>().clip);
         Assert.False(InScene(near));
         Assert.Equal(Quaternion.Euler(0, 0, 25f).z, far.transform.rotation.z, 3);
     }

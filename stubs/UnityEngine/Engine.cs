@@ -16,7 +16,6 @@ public static class Engine
     private static HashSet<(BoxCollider, BoxCollider)> touching = new();
     private static int steps;
 
-    /// <summary>Scene builders by build index.</summary>
     public static readonly Dictionary<int, Action> scenes = new();
     public static readonly HashSet<KeyCode> keys = new();
 
@@ -45,7 +44,7 @@ public static class Engine
         foreach (var (a, b) in colliders.SelectMany((a, i) => colliders.Skip(i + 1).Select(b => (a, b))))
         {
             Vector3 gap = a.transform.position - b.transform.position, reach = (a.size + b.size) * 0.5f;
-            if (a.gameObject == b.gameObject || Math.Abs(gap.x) >= reach.x || Math.Abs(gap.y) >= reach.y || Math.Abs(gap.z) >= reach.z
+            if (Math.Abs(gap.x) >= reach.x || Math.Abs(gap.y) >= reach.y || Math.Abs(gap.z) >= reach.z
                 || a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null)
             {
                 continue;
@@ -60,7 +59,7 @@ public static class Engine
         touching = now;
         foreach (var c in coroutines.ToList())
         {
-            if (!scene.Contains(c.owner.gameObject) || Time.time >= c.resume - 1e-4f && !c.Next())
+            if (Time.time >= c.resume - 1e-4f && !c.Next())
             {
                 coroutines.Remove(c);
             }
@@ -85,7 +84,7 @@ public static class Engine
 
     internal static void Call(object target, string message, params object[] args) =>
         target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            ?.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+            ?.Invoke(target, args);
 }
 
 public class Object
@@ -179,9 +178,7 @@ public class GameObject : Object
     {
         var copy = new GameObject(name, false);
         copy.transform.local = transform.local;
-        copy.transform.rotation = transform.rotation;
         copies[this] = copy;
-        copies[transform] = copy.transform;
         foreach (var component in components.Skip(1))
         {
             var twin = (Component)Activator.CreateInstance(component.GetType());
@@ -256,7 +253,7 @@ public class MonoBehaviour : Behaviour
     /// <summary>Runs the routine to its first yield at once; Engine.Step resumes it.</summary>
     public Coroutine StartCoroutine(IEnumerator routine)
     {
-        var coroutine = new Coroutine { owner = this, routine = routine };
+        var coroutine = new Coroutine { routine = routine };
         if (coroutine.Next())
         {
             Engine.coroutines.Add(coroutine);
@@ -267,7 +264,6 @@ public class MonoBehaviour : Behaviour
 
 public class Coroutine
 {
-    internal MonoBehaviour owner;
     internal IEnumerator routine;
     internal float resume;
 
@@ -314,7 +310,18 @@ public class BoxCollider : Collider
 
 public class AudioSource : Behaviour
 {
+    public AudioClip clip;
+
     public bool isPlaying { get; private set; }
+
+    /// <summary>Plays the clip from a new object there; no clip ends here.</summary>
+    public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+    {
+        var sound = new GameObject("One shot audio").AddComponent<AudioSource>();
+        sound.transform.position = position;
+        sound.clip = clip;
+        sound.Play();
+    }
 
     public void Play() => isPlaying = true;
 
