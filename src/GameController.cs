@@ -1,5 +1,3 @@
-using Assets.Scripts;
-using System;
 using UnityEngine;
 
 /// <summary>
