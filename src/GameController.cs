@@ -64,12 +64,12 @@ public class GameController : MonoBehaviour
         // Lifts the hazard 1 unit above the lane.
         correctP = new Vector3(correctP.x, correctP.y + 1f, correctP.z);
 
-        GameObject hazard = (GameObject)Instantiate(avoidable, 
+        GameObject hazard = Instantiate(avoidable, 
             correctP , 
             new Quaternion(-Mathf.Sqrt(0.5f), -Mathf.Sqrt(0.5f), -Mathf.Sqrt(0.5f), Mathf.Sqrt(0.5f)));
 
             // The arrow sits another unit higher, 2 above the lane.
-            GameObject showArrow = (GameObject)Instantiate(arrow, new Vector3(correctP.x, correctP.y + 1f, correctP.z),
+            GameObject showArrow = Instantiate(arrow, new Vector3(correctP.x, correctP.y + 1f, correctP.z),
                             new Quaternion(0f, 0f, 0f, 1f));
 
             // Parenting the arrow to the hazard allows this script to handle arrow spawning

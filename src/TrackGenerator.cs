@@ -19,7 +19,7 @@ public class TrackGenerator : MonoBehaviour
         var currPos = transform.position;
 
         // Instantiate a new object in the future and set its name
-        GameObject TrackSet = (GameObject) Instantiate(trackSet, new Vector3(currPos.x, currPos.y, currPos.z + nextPost), transform.rotation);
+        GameObject TrackSet = Instantiate(trackSet, new Vector3(currPos.x, currPos.y, currPos.z + nextPost), transform.rotation);
         
         TrackSet.name = "TrackSet";
 

@@ -21,7 +21,7 @@ public class JobTests
     }
 
     /// <summary>A hazard of the run's prefabs, 1 above the lane as GameController places them.</summary>
-    private static GameObject Place(string hazard, float x, float z) => (GameObject)Object.Instantiate(
+    private static GameObject Place(string hazard, float x, float z) => Object.Instantiate(
         Object.FindObjectOfType<GameController>().hazards.First(h => h.name == hazard), new Vector3(x, 1, z), Quaternion.identity);
 
     private static Text Score() => Object.FindObjectOfType<Canvas>().GetComponentInChildren<Text>();

@@ -93,10 +93,10 @@ public class Object
 
     /// <summary>Copies a GameObject with its children and their public fields, references inside the
     /// copied hierarchy pointing at the copies; the copy enters the scene and wakes.</summary>
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
         var copies = new Dictionary<object, object>();
-        var copy = ((GameObject)original).Copy(copies);
+        var copy = (original as GameObject).Copy(copies);
         foreach (var pair in copies)
         {
             foreach (var field in pair.Key.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -108,7 +108,7 @@ public class Object
         copy.transform.rotation = rotation;
         Engine.scene.AddRange(copies.Values.OfType<GameObject>());
         copies.Values.OfType<MonoBehaviour>().ToList().ForEach(b => Engine.Call(b, "Awake"));
-        return copy;
+        return copy as T;
     }
 
     private static object Remap(object value, Dictionary<object, object> copies)
