@@ -21,7 +21,7 @@ public class Collectable : MonoBehaviour
 
     void OnTriggerEnter(Collider col) {
         AudioSource.PlayClipAtPoint(audio.clip, transform.position);
-        score.SetScore(100);
+        score.AddScore(100);
         Destroy(gameObject);
     }
 }

@@ -15,7 +15,7 @@ public class Deductable : MonoBehaviour
     void OnTriggerEnter(Collider col)
     {
         // Not destroyed, so each new trigger entry deducts 200 again.
-        score.SetScore(-200);
+        score.AddScore(-200);
         audio.Play();
     }
 }

@@ -35,17 +35,17 @@ public class ScoreManager : MonoBehaviour
         scoreRoutine = StartCoroutine(updatePlayerScore(1f, 1));
     }
 
-    IEnumerator updatePlayerScore(float totalTime, int amount)
+    IEnumerator updatePlayerScore(float interval, int amount)
     {
         // The flag is checked before each add, so no points follow game over.
         while(lose == false)
         {
-            SetScore(amount);
-            yield return new WaitForSeconds(totalTime);
+            AddScore(amount);
+            yield return new WaitForSeconds(interval);
         }
     }
 
-    public void SetScore(int amount)
+    public void AddScore(int amount)
     {
         score += amount;
         if (score < 0)
@@ -59,7 +59,7 @@ public class ScoreManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Rewrites the text on every GUI event, replacing what SetScore set.
+    /// Rewrites the text on every GUI event, replacing what AddScore set.
     /// </summary>
     void OnGUI()
     {
