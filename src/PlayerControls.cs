@@ -52,7 +52,7 @@ public class PlayerControls: MonoBehaviour
         }
     }
 
-    // Called likely to test whether players wanted to go left/right
+    // The direction both players hold, read by PlayerMovement
     public Position GetConsensusDirection()
     {
         // One player idle or disagreeing yields NONE.
